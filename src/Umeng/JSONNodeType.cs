@@ -1,0 +1,16 @@
+namespace Umeng
+{
+    /// <summary>
+    /// Tags for the types of JSON value.
+    /// </summary>
+    public enum JSONNodeType
+    {
+        Array = 1,
+        Object = 2,
+        String = 3,
+        Number = 4,
+        NullValue = 5,
+        Boolean = 6,
+        None = 7,
+    }
+}
