@@ -368,6 +368,18 @@ public class StageManager : MonoBehaviour , IItemManager
         }
         TipText.text = _tip_queue.Dequeue();
         TipText.gameObject.SetActive(true);
+        this.StartCoroutine(this.HideTip());
+    }
+
+    //隐藏提示
+    private IEnumerator HideTip()
+    {
+        // A tip stays up for 60 frames, a second on a phone.
+        for (int i = 0; i < 60; i++)
+        {
+            yield return null;
+        }
+        TipText.gameObject.SetActive(false);
     }
 
     //播放移动效果

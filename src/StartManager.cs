@@ -28,6 +28,11 @@ public class StartManager : MonoBehaviour
         _service.OnRankList += new RankListHandler(this.OnRankList);
     }
 
+    void Start()
+    {
+        this.Show(true);
+    }
+
     /// <summary>
     /// 显示
     /// </summary>
@@ -67,6 +72,8 @@ public class StartManager : MonoBehaviour
     public void OnRankClick()
     {
         SoundControl.Instance.PlayEffect("click");
+        RankPanel.SetActive(true);
+        _service.GetRankList();
     }
 
     /// <summary>
@@ -178,6 +185,6 @@ public class StartManager : MonoBehaviour
     //响应排名列表数据
     private void OnRankList(List<int> list)
     {
-
+        RankPanel.GetComponentInChildren<Text>().text = string.Join("\n", list);
     }
 }
