@@ -122,15 +122,13 @@ public class Example
             {
                 return _buttons.Exists(b => b.command == words[0]) ? words[0] + " can't be clicked" : "unknown command: " + command;
             }
-            button.click();
+            EngineHost.Dispatch(button.click);
         }
         return this.Screen();
     }
 
-    /// <summary>
-    /// 运行若干帧, 每帧约一毫秒
-    /// </summary>
-    public void Wait(int frames)
+    //运行若干帧, 每帧约一毫秒
+    private void Wait(int frames)
     {
         for (int i = 0; i < frames; i++)
         {

@@ -32,7 +32,7 @@ public class RankTests : GameTest
     private void Handle(int score)
     {
         int replies = _service.Replies;
-        _service.Handle(score);
+        EngineHost.Dispatch(() => _service.Handle(score));
         WaitFor(() => _service.Replies > replies);
     }
 

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's player loop (not on these machines), for the host that plays
 // the scene (the example and the tests): it runs frames, presses and releases the mouse,
-// registers what Resources.Load finds and clears the world.
+// registers what Resources.Load finds, dispatches clicks on the frame thread and clears the world.
+using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Threading;
@@ -20,15 +21,36 @@ namespace UnityEngine
         /// </summary>
         public static void Frame()
         {
+            Dispatch(() =>
+            {
+                _context.Run();
+                List<MonoBehaviour> behaviours = Behaviours();
+                behaviours.ForEach(behaviour => behaviour.Begin());
+                behaviours.ForEach(behaviour => behaviour.Tick());
+                behaviours.ForEach(behaviour => behaviour.StepCoroutines());
+                Triggers();
+                Input._down = false;
+                Input._up = false;
+            });
+        }
+
+        /// <summary>
+        /// 在帧线程上运行, 如事件系统的按钮点击: 其中发出的请求在之后的帧里得到应答
+        /// </summary>
+        public static void Dispatch(Action action)
+        {
+            // The frame context is current only while engine code runs, so the host's own
+            // continuations (a test runner's, say) never wait on frames that nobody runs.
+            SynchronizationContext previous = SynchronizationContext.Current;
             SynchronizationContext.SetSynchronizationContext(_context);
-            _context.Run();
-            List<MonoBehaviour> behaviours = Behaviours();
-            behaviours.ForEach(behaviour => behaviour.Begin());
-            behaviours.ForEach(behaviour => behaviour.Tick());
-            behaviours.ForEach(behaviour => behaviour.StepCoroutines());
-            Triggers();
-            Input._down = false;
-            Input._up = false;
+            try
+            {
+                action();
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(previous);
+            }
         }
 
         /// <summary>
@@ -66,7 +88,6 @@ namespace UnityEngine
             Resources._objects.Clear();
             _touching.Clear();
             _context = new FrameContext();
-            SynchronizationContext.SetSynchronizationContext(_context);
         }
 
         //所有脚本
