@@ -43,10 +43,9 @@ public class Example
             EngineHost.Register("Sound/" + name, new AudioClip { name = name });
         }
         GameObject item = this.Make("Item", null);
-        item.SetActive(false);
         item.AddComponent<BoxCollider2D>().isTrigger = true;
-        item.AddComponent<ItemController>();
         this.Make("Body", item).AddComponent<Image>();
+        item.AddComponent<ItemController>();
         EngineHost.Register("Prefab/Item", item);
 
         // The scene is built inactive and then activated, so every Awake sees its fields set.
@@ -215,7 +214,7 @@ public class Example
         return -1;
     }
 
-    //地图上显示的元素; 池中未用过的没有图片
+    //地图上显示的元素
     private List<ItemController> Items(ItemProp prop)
     {
         List<ItemController> items = new List<ItemController>();
@@ -223,8 +222,7 @@ public class Example
         for (int i = 0; i < map.childCount; i++)
         {
             ItemController item = map.GetChild(i).GetComponent<ItemController>();
-            if (null != item && item.gameObject.activeSelf && item.Prop == prop
-                && null != item.transform.GetChild(0).GetComponent<Image>().sprite)
+            if (null != item && item.gameObject.activeSelf && item.Prop == prop)
             {
                 items.Add(item);
             }

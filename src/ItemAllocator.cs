@@ -64,9 +64,9 @@ public class ItemAllocator
     {
         GameObject go = GameObject.Instantiate(_root);
         ItemController item = go.GetComponent<ItemController>();
-        // Pooled items stay active until Init and Reset toggle them; SetParent keeps world
-        // position, so scale is forced back to 1.
-        go.SetActive(true);
+        // Pooled items wait inactive until Init shows them; SetParent keeps world position, so
+        // scale is forced back to 1.
+        go.SetActive(false);
         go.transform.SetParent(_parent);
         go.transform.localScale = new Vector3(1, 1, 1);
         _free_queue.Enqueue(item);

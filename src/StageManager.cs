@@ -307,7 +307,7 @@ public class StageManager : MonoBehaviour , IItemManager
                 else if (_mouse_down.x < Input.mousePosition.x)
                 {
                     //向右
-                    if (_item_user.Right < _road_xpoints[3])
+                    if (_item_user.Right < _road_xpoints[RoadCount - 1])
                     {
                         _item_user.MoveRight(_road_width);
                         this.PlayEffect();

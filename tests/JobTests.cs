@@ -31,6 +31,9 @@ public class JobTests : GameTest
         float top = game.Tiles()[0].YPoint;
         game.Run("wait 1");
         Assert.True(game.Tiles()[0].YPoint < top);
+        // The pool's spare items wait hidden: only the first row shows.
+        game.Run("wait 30");
+        Assert.Equal(4, game.Tiles().Count);
     }
 
     [Fact]

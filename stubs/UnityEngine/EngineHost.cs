@@ -77,6 +77,8 @@ namespace UnityEngine
         public static void Register(string path, Object obj)
         {
             Resources._objects[path] = obj;
+            // A registered prefab is an asset, as in Unity: it stays out of the scene.
+            GameObject._world.Remove(obj as GameObject);
         }
 
         /// <summary>
